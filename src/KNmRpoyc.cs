@@ -312,7 +312,10 @@ namespace KNmRpoycBD
             g_valueA = valueA;
             g_valueB = valueB;
 
-            // This replaces the channel reference without closing the previous one.
+            // The previous channel is aborted before it is replaced, so its connection is released.
+            // Abort, not Close, because after a lost channel the previous one is already broken.
+            if (com != null)
+                ((IClientChannel)com).Abort();
             com = new ServiceWrapper<ServiceReference.IKNmRpoycWCF>(valueA, valueB).Channel;
            
         }
@@ -345,17 +348,18 @@ namespace KNmRpoycBD
             }
             catch (CommunicationException cex)
             {
-                // Here a communication failure or timeout does not throw. It returns 0 with the
-                // exception text in p_txtError, and p_data_out is set to the boxed integer 0.
+                // Here a communication failure or timeout does not throw. It returns 1, a failed
+                // login, with the exception text in p_txtError, and p_data_out is set to the boxed
+                // integer 0.
                 p_data_out = 0;
                 p_txtError = cex.Message;
-                return 0;
+                return 1;
             }
             catch (TimeoutException tex)
             {
                 p_data_out = 0;
                 p_txtError = tex.Message;
-                return 0;
+                return 1;
             }
             catch (Exception ex)
             {
