@@ -10,7 +10,7 @@ namespace KNmRpoycBD
     [Guid("9C6FF0F0-BEBA-491F-BCED-5D0B66CBE25A"), ComVisible(true)]
     public interface IKNmRpoyc
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string host, string port);
 
         /// <summary>
         /// The return value of 1 is what InicializaServer treats as a failed login.

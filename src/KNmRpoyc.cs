@@ -33,8 +33,8 @@ namespace KNmRpoycBD
         /// Endpoint values kept so that a reconnect rebuilds the channel with the same arguments as
         /// the last Set_Appserver call.
         /// </summary>
-        private string g_valueA;
-        private string g_valueB;
+        private string g_host;
+        private string g_port;
 
         /// <summary>
         /// Forwards to the service. After a communication failure or a timeout, it logs in again
@@ -297,7 +297,7 @@ namespace KNmRpoycBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
 
             // A return of 1 is treated as a failed login, and its error text becomes the
             // COMException message. Any other value continues with the new channel.
@@ -307,16 +307,16 @@ namespace KNmRpoycBD
             }
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = host;
+            g_port = port;
 
             // The previous channel is aborted before it is replaced, so its connection is released.
             // Abort, not Close, because after a lost channel the previous one is already broken.
             if (com != null)
                 ((IClientChannel)com).Abort();
-            com = new ServiceWrapper<ServiceReference.IKNmRpoycWCF>(valueA, valueB).Channel;
+            com = new ServiceWrapper<ServiceReference.IKNmRpoycWCF>(host, port).Channel;
            
         }
 
