@@ -336,9 +336,8 @@ namespace KNmRpoycBD
             try
             {
                 g_data_in = p_data_in;
-                object[] p_data = (object[])p_data_in;
                 object[] r_data_out;
-                var ret = com.ProgramLogin(p_data, out r_data_out, out p_txtError);
+                var ret = com.ProgramLogin((object[])p_data_in, out r_data_out, out p_txtError);
                 p_data_out = r_data_out;
                 return ret;
             }
@@ -470,10 +469,9 @@ namespace KNmRpoycBD
         {
             try
             {
-                object[] arrPrograma = (object[])pArrPrograma;
                 object[] r_DataOUT;
-                com.BuscarPathProgramaArreglo(arrPrograma, pStParams, pStTipUsua, pStCodUsua, out r_DataOUT);
-                pDataOUT = (object)r_DataOUT;
+                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out r_DataOUT);
+                pDataOUT = r_DataOUT;
             }
             catch (FaultException fex)
             {
@@ -497,9 +495,7 @@ namespace KNmRpoycBD
         {
             try
             {
-                object[] v_DataIN = (object[])pDataIN;
-                int value = com.GenerarRMT(v_DataIN);
-                return value;
+                return com.GenerarRMT((object[])pDataIN);
             }
             catch (FaultException fex)
             {
@@ -523,8 +519,7 @@ namespace KNmRpoycBD
         {
             try
             {
-                 object[] v_DataIn = (object[])pDataIN;
-                 com.AsignaEmpresa(v_DataIn);
+                 com.AsignaEmpresa((object[])pDataIN);
             }
             catch (FaultException fex)
             {
@@ -553,10 +548,9 @@ namespace KNmRpoycBD
         {
             try
             {
-                object[] v_DataIN = (object[])pDataIN;
                 object[] r_DataOUT;
-                int value = com.EjecutarSQL(v_DataIN, out r_DataOUT, out pStError);
-                pDataOUT = (object)r_DataOUT;
+                int value = com.EjecutarSQL((object[])pDataIN, out r_DataOUT, out pStError);
+                pDataOUT = r_DataOUT;
                 return value;
             }
             catch (FaultException fex)
@@ -566,19 +560,17 @@ namespace KNmRpoycBD
             catch (CommunicationException cex)
             {
                 InicializaServer();
-                object[] v_DataIN = (object[])pDataIN;
                 object[] r_DataOUT;
-                var value = com.EjecutarSQL(v_DataIN, out r_DataOUT, out pStError);
-                pDataOUT = (object)r_DataOUT;
+                var value = com.EjecutarSQL((object[])pDataIN, out r_DataOUT, out pStError);
+                pDataOUT = r_DataOUT;
                 return value;
             }
             catch (TimeoutException tex)
             {
                 InicializaServer();
-                object[] v_DataIN = (object[])pDataIN;
                 object[] r_DataOUT;
-                var value = com.EjecutarSQL(v_DataIN, out r_DataOUT, out pStError);
-                pDataOUT = (object)r_DataOUT;
+                var value = com.EjecutarSQL((object[])pDataIN, out r_DataOUT, out pStError);
+                pDataOUT = r_DataOUT;
                 return value;
             }
             catch (Exception ex)
