@@ -1,5 +1,4 @@
 using System;
-using Microsoft.Win32;
 
 using System.Runtime.InteropServices;
 using KactusDiscovery;
@@ -53,7 +52,7 @@ namespace KNmRpoycBD
             {
                 throw new COMException(fex.Message);
             }
-            catch (CommunicationException cex)
+            catch (CommunicationException)
             {
                 // The session is lost with the channel, so a new channel alone is not enough.
                 // InicializaServer also repeats the login before the retry.
@@ -61,7 +60,7 @@ namespace KNmRpoycBD
                 var ret = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 return ret == null ? DBNull.Value : ret;
             }
-            catch (TimeoutException tex)
+            catch (TimeoutException)
             {
                 InicializaServer();
                 var ret = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
@@ -112,14 +111,14 @@ namespace KNmRpoycBD
             {
                 throw new COMException(fex.Message);
             }
-            catch (CommunicationException cex)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 var ret = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref @params, ref OwnerData);
                 Params = "";
                 return ret;
             }
-            catch (TimeoutException tex)
+            catch (TimeoutException)
             {
                 InicializaServer();
                 var ret = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref @params, ref OwnerData);
@@ -157,7 +156,7 @@ namespace KNmRpoycBD
             {
                 throw new COMException(fex.Message);
             }
-            catch (CommunicationException cex)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 return com.AS_DataRequest(ProviderName, data);
@@ -185,7 +184,7 @@ namespace KNmRpoycBD
                 throw new COMException(fex.Message);
             }
 
-            catch (CommunicationException cex)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 return com.AS_GetProviderNames();
@@ -210,7 +209,7 @@ namespace KNmRpoycBD
             {
                 throw new COMException(fex.Message);
             }
-            catch (CommunicationException cex)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 return com.AS_GetParams(ProviderName, ref OwnerData);
@@ -235,7 +234,7 @@ namespace KNmRpoycBD
             {
                 throw new COMException(fex.Message);
             }
-            catch (CommunicationException cex)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
@@ -557,7 +556,7 @@ namespace KNmRpoycBD
             {
                 throw new COMException(fex.Message);
             }
-            catch (CommunicationException cex)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 object[] r_DataOUT;
@@ -565,7 +564,7 @@ namespace KNmRpoycBD
                 pDataOUT = r_DataOUT;
                 return value;
             }
-            catch (TimeoutException tex)
+            catch (TimeoutException)
             {
                 InicializaServer();
                 object[] r_DataOUT;
