@@ -3,8 +3,8 @@ using System.ServiceModel;
 namespace KactusDiscovery
 {
     /// <summary>
-    /// Builds the client channel of contract T to the application server at host and
-    /// port, over net.tcp, which gives the sessions the contract requires.
+    /// Builds the client channel of contract T to the application server at host and port, over
+    /// net.tcp, which gives the sessions the contract requires.
     /// </summary>
     public class ServiceWrapper<T>
     {
